@@ -739,6 +739,11 @@ public class CameraControls : MonoBehaviour
 		}
 	}
 
+	public class ManualState
+	{
+		public const int paused = 0;
+	}
+
 	public class StateManager
 	{
 		public int activeState;
