@@ -1,0 +1,195 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// One test for each job of ../shared/jobs.md, played through the start as a player plays it.
+/// </summary>
+public class JobTests
+{
+	[Fact]
+	public void J1_MenuDrawsTitleAndButtonsAndPlayLoadsTheLevel()
+	{
+		Play.Start("Menu");
+		Play.Do("wait 0.1");
+		Assert.True(Play.Shows("label", "Random Greed"));
+		Assert.True(Play.Shows("button", "Play") && Play.Shows("button", "Credits") && Play.Shows("button", "Exit"));
+
+		Engine.Drawn play = Engine.drawn.Find(d => d.text == "Play");
+		Play.Do("click " + (play.rect.x + 10) + " " + (play.rect.y + 10), "wait 0.1");
+
+		Assert.Equal("0", Application.loadedLevelName);
+		Assert.NotNull(GameObject.Find("Arbiter"));
+	}
+
+	[Fact]
+	public void J2_CreditsShowTheLinesAndBackReturnsToTheMenu()
+	{
+		Play.Start("Menu");
+		Play.Do("wait 0.1");
+		Engine.Drawn credits = Engine.drawn.Find(d => d.text == "Credits");
+		Play.Do("click " + (credits.rect.x + 10) + " " + (credits.rect.y + 10), "wait 0.1");
+
+		Assert.True(Play.Shows("label", "Credits") && Play.Shows("label", "Jordan Sample") && Play.Shows("label", "Morgan Composer"));
+		Assert.False(Play.Shows("button", "Play"));
+
+		Engine.Drawn back = Engine.drawn.Find(d => d.text == "Back");
+		Play.Do("click " + (back.rect.x + 5) + " " + (back.rect.y + 5), "wait 0.1");
+
+		Assert.True(Play.Shows("label", "Random Greed") && Play.Shows("button", "Play"));
+		Assert.False(Play.Shows("button", "Back"));
+	}
+
+	[Fact]
+	public void J3_MenuCameraCirclesItsCentreAndBacksAwayUntilMaxPullBack()
+	{
+		Play.Start("Menu");
+		RealStartCamera startCamera = Play.Find<RealStartCamera>("Main Camera");
+		Transform center = GameObject.Find("Center").transform;
+		Play.Do("wait 1");
+		Vector3 earlier = startCamera.transform.position;
+		float earlierDistance = Vector3.Distance(earlier, center.position);
+		Play.Do("wait 1");
+
+		Assert.True(Vector3.Distance(startCamera.transform.position, center.position) > earlierDistance);
+		Assert.True(Vector3.Distance(startCamera.transform.position, earlier) > 10f);
+		Vector3 toCenter = (center.position - startCamera.transform.position).normalized;
+		Assert.True(Vector3.Dot(startCamera.transform.TransformDirection(Vector3.forward), toCenter) > 0.999f);
+
+		Assert.True(Play.Until(() => startCamera.pulledBackAmount >= startCamera.maxPullBack, 200f));
+		float pulledBack = Vector3.Distance(startCamera.transform.position, center.position);
+		Play.Do("wait 5");
+		Assert.Equal(pulledBack, Vector3.Distance(startCamera.transform.position, center.position), 0);
+	}
+
+	[Fact]
+	public void J4_IntroCirclesWithoutInputWhileTheGridAppearsThenShowsTheLegalSquares()
+	{
+		Play.Start("0");
+		CameraControls cc = Play.Controls;
+		Play.Do("wait 1");
+		Quaternion turned = cc.transform.rotation;
+		Play.Do("key D 1", "click 900 100");
+
+		Assert.Equal(0, cc.theStateManager.activeState);
+		Assert.NotEqual(turned.y, cc.transform.rotation.y);
+		Assert.Equal(0f, cc.transform.position.x);
+		Assert.Null(GameObject.Find("Player Node(Clone)"));
+		Assert.InRange(Play.Find<ParticleSystem>("Terrain").particleCount, 90, 100);
+
+		Play.SkipIntro();
+		Play.Do("wait 2");
+		// The first points have faded; the 64 squares of the band show.
+		Assert.Equal(64, Play.Find<ParticleSystem>("Terrain").particleCount);
+	}
+
+	[Fact]
+	public void J6_ALeftClickOnALegalSquarePlacesTheFirstNodeWithCash1000AndSelectsIt()
+	{
+		Play.Start("0");
+		CameraControls cc = Play.Controls;
+		Assert.Null(Play.PlaceFirstNode(new Vector3(1000f, 0f, 5000f)));
+		Play.Do("wait 0.1");
+		Assert.Equal(1, cc.theStateManager.activeState);
+
+		GameObject node = Play.PlaceFirstNode(new Vector3(5000f, 0f, -6000f));
+		Play.Do("wait 0.1");
+
+		Assert.NotNull(node);
+		Assert.Equal(5000f, node.transform.position.x, 0);
+		Assert.Equal(1000f, node.GetComponent<PlayerNode>().size);
+		Assert.Same(node, cc.selectedObject);
+		Assert.Null(GameObject.Find("Terrain"));
+		Assert.NotNull(GameObject.Find("Simple Terrain(Clone)"));
+	}
+
+	[Fact]
+	public void J7_ASelectedNodeShowsTheLineAndLengthAndAClickInReachBuildsABranchToANewNode()
+	{
+		Play.Start("0");
+		CameraControls cc = Play.Controls;
+		GameObject parent = Play.PlaceFirstNode(new Vector3(5000f, 0f, 5000f));
+		Play.Do("mouse " + Play.At(new Vector3(5600f, 0f, 5000f)), "wait 2");
+
+		LineRenderer line = cc.GetComponent<LineRenderer>();
+		Assert.True(line.enabled);
+		Assert.Equal(5600f, line.GetPosition(1).x, 0);
+		Assert.True(Play.TextShowing(">600</color>"));
+
+		Play.Do("click " + Play.At(new Vector3(5600f, 0f, 5000f)), "wait 1");
+		PlayerBranch branch = GameObject.Find("Player Branch(Clone)").GetComponent<PlayerBranch>();
+		Assert.Null(cc.selectedObject);
+		Assert.True(branch.amountBuilt > 0f && !branch.buildingCompleted);
+		Assert.True(parent.GetComponent<PlayerNode>().size < 1000f);
+
+		Assert.True(Play.Until(() => branch.buildingCompleted, 10f));
+		Assert.Equal(2, Play.Tagged("Player Node").Count);
+		Assert.Equal(5600f, branch.childNode.transform.position.x, 0);
+
+		Play.Do("click " + Play.At(parent.transform.position));
+		Assert.Same(parent, cc.selectedObject);
+		Play.Do("rclick");
+		Assert.Null(cc.selectedObject);
+	}
+
+	[Fact]
+	public void J11_EscapePausesAndResumesAtTheFormerSpeed()
+	{
+		Play.Start("0");
+		Play.Do("wait 1", "key Escape", "wait 0.1");
+		Assert.Equal("paused", Play.Find<Arbiter>("Arbiter").state);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(Play.Shows("button", "Resume") && Play.Shows("button", "Reload") && Play.Shows("button", "Exit"));
+		float pausedAt = Time.time;
+		Play.Do("wait 1");
+		Assert.Equal(pausedAt, Time.time);
+
+		Play.Do("key Escape", "wait 0.1");
+		Assert.Equal("", Play.Find<Arbiter>("Arbiter").state);
+		Assert.Equal(4.9f, Time.timeScale);
+		Assert.False(Play.Shows("button", "Resume"));
+	}
+
+	[Fact]
+	public void J12_TheWheelAndKeys1To4SetTheSpeedThatTheTimerShows()
+	{
+		Play.Start("0");
+		Play.Do("wait 1");
+		Assert.True(Play.Shows("label", "Speed: 4.9x"));
+		Play.SkipIntro();
+
+		Play.Do("scroll 1");
+		Assert.Equal(5f, Time.timeScale);
+		Play.Do("scroll -0.5");
+		Assert.Equal(4.5f, Time.timeScale);
+		Play.Do("scroll -10");
+		Assert.Equal(0.2f, Time.timeScale);
+		Play.Do("key 4");
+		Assert.Equal(8f, Time.timeScale);
+		Play.Do("key 3");
+		Assert.Equal(4f, Time.timeScale);
+		Play.Do("key 2");
+		Assert.Equal(2f, Time.timeScale);
+		Play.Do("key 1", "wait 0.1");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Play.Shows("label", "Speed: 1x"));
+	}
+
+	[Fact]
+	public void J13_KeysMoveTheCameraWhichNeverLeavesTheBounds()
+	{
+		Play.Start("0");
+		CameraControls cc = Play.Controls;
+		Play.SkipIntro();
+		Vector3 start = cc.transform.position;
+
+		Play.Do("key D 1");
+		Assert.Equal(30f, Vector3.Distance(start, cc.transform.position), 0);
+		Play.Do("key W 1");
+		Assert.Equal(start.y - 30f, cc.transform.position.y, 0);
+
+		cc.movementRate = 100000f;
+		Play.Do("key Left 1", "key Down 1");
+		Assert.Equal(-15000f, cc.transform.position.x, 0);
+		Assert.True(Mathf.Abs(cc.transform.position.z) <= 15000f);
+	}
+}
