@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -83,6 +85,28 @@ public class JobTests
 	}
 
 	[Fact]
+	public void J5_TwoMirroredBranchesGrowFromTheCentreAndEndInNodesThatSplit()
+	{
+		Play.Start("0");
+		Play.Do("wait 0.1");
+		List<GameObject> roots = Play.Tagged("Branch");
+		Assert.Equal(2, roots.Count);
+		Branch branch = roots[0].GetComponent<Branch>();
+		Assert.Equal(180f, Mathf.Abs(roots[0].transform.eulerAngles.y - roots[1].transform.eulerAngles.y), 1);
+		Assert.Null(branch.childNode);
+
+		Play.SkipIntro();
+		Play.Do("key 4");
+		Assert.True(Play.Until(() => branch.childNode != null, 60f));
+		Node node = branch.childNode.GetComponent<Node>();
+		Assert.InRange(Time.time, branch.length / branch.flowSpeed, branch.length / branch.flowSpeed + 1f);
+		Assert.Equal(0f, Vector3.Distance(branch.transform.TransformPoint(new Vector3(0f, 0f, branch.length)), node.transform.position), 1);
+		Assert.False(node.capped);
+		Assert.InRange(node.childBranches.Length, 2, 3);
+		Assert.Equal(node.size, node.childBranches.Sum(b => b.GetComponent<Branch>().size), 3);
+	}
+
+	[Fact]
 	public void J6_ALeftClickOnALegalSquarePlacesTheFirstNodeWithCash1000AndSelectsIt()
 	{
 		Play.Start("0");
@@ -129,6 +153,87 @@ public class JobTests
 		Assert.Same(parent, cc.selectedObject);
 		Play.Do("rclick");
 		Assert.Null(cc.selectedObject);
+	}
+
+	[Fact]
+	public void J8_ABranchThatMeetsANetworkNodeConnectsAndItsFlowBecomesIncome()
+	{
+		Play.StartSmallNetwork(2000f);
+		PlayerNode parent = Play.PlaceFirstNode(new Vector3(2550f, 0f, -2550f)).GetComponent<PlayerNode>();
+		Play.Do("key 4");
+		Node node = Play.CappedNodes(parent.transform.position)[0];
+		Play.Do("wait 0.2", "click " + Play.At(node.transform.position));
+
+		PlayerBranch branch = GameObject.Find("Player Branch(Clone)").GetComponent<PlayerBranch>();
+		Assert.True(Play.Until(() => branch.buildingCompleted, 10f));
+		float connectedAt = Time.time;
+		Assert.Same(node.gameObject, branch.connectedNode);
+		Assert.Null(branch.childNode);
+		Assert.Equal(branch.getSize() - 5f, -node.accumulationRate, 3);
+		Assert.Contains(node.gameObject, Play.Find<Arbiter>("Arbiter").connectedNodes.ToArray());
+		Assert.Equal(0f, parent.accumulationRate);
+
+		Assert.True(Play.Until(() => parent.accumulationRate > 0f, 60f));
+		Assert.Equal(branch.getSize(), parent.accumulationRate);
+		Assert.InRange(Time.time - connectedAt, branch.length / branch.flowSpeed, branch.length / branch.flowSpeed + 1f);
+	}
+
+	[Fact]
+	public void J9_ConnectingEveryCappedNodeWinsHidesTheHudAndSlowsTimeToAStop()
+	{
+		Play.StartSmallNetwork(3200f);
+		NetworkCreator network = Play.Find<NetworkCreator>("Network");
+		network.minNodeSpace = 100f;
+		network.maxNodeSpace = 400f;
+		Play.Do("wait 1");
+		// The network's two ends lie close to the centre on one line; the player builds in from the
+		// corner of the legal band most across that line, then out to each end from a node there.
+		Vector3 line = Play.Tagged("Branch")[0].transform.TransformDirection(Vector3.forward);
+		Vector3 corner = line.x * line.z > 0f ? new Vector3(2550f, 0f, -2550f) : new Vector3(2550f, 0f, 2550f);
+		Play.PlaceFirstNode(corner);
+		Play.Do("wait 1.5", "click " + Play.At(corner.normalized * 600f));
+		PlayerBranch inward = GameObject.Find("Player Branch(Clone)").GetComponent<PlayerBranch>();
+		Assert.True(Play.Until(() => inward.childNode != null && inward.childNode.GetComponent<PlayerNode>().size > 750f, 30f));
+		GameObject hub = inward.childNode;
+		List<Node> ends = Play.CappedNodes(hub.transform.position);
+		Play.Do("click " + Play.At(hub.transform.position), "wait 0.3", "click " + Play.At(ends[0].transform.position),
+			"wait 0.3", "click " + Play.At(hub.transform.position), "wait 0.3", "click " + Play.At(ends[1].transform.position));
+		Assert.Equal(3, Play.Tagged("Player Branch").Count);
+
+		Arbiter arbiter = Play.Find<Arbiter>("Arbiter");
+		Assert.True(Play.Until(() => arbiter.state == "victory", 60f));
+		Play.Do("wait 1");
+		Assert.True(Play.Shows("label", "Completed") && Play.Shows("button", "Reload") && Play.Shows("button", "Exit"));
+		Assert.Null(GameObject.Find("Helper Text"));
+		Assert.Null(GameObject.Find("Timer"));
+		Assert.False(Play.Controls.linePriceTextObject.activeInHierarchy);
+		Assert.Equal(0f, GameObject.Find("Ground").renderer.material.color.a);
+		float speed = Time.timeScale;
+		Play.Do("wait 60");
+		Assert.True(Time.timeScale < speed / 5f);
+	}
+
+	[Fact]
+	public void J10_ANodeAboveTwoThirdsOfTheMaximumRaisesWarningsAndPastItTheGameIsLost()
+	{
+		Play.Start("0");
+		GameObject parent = Play.PlaceFirstNode(new Vector3(5000f, 0f, 5000f));
+		Play.Do("key 4", "wait 1.5", "click " + Play.At(new Vector3(5000f, 0f, 5900f)));
+		PlayerBranch branch = GameObject.Find("Player Branch(Clone)").GetComponent<PlayerBranch>();
+		Assert.True(Play.Until(() => branch.childNode != null, 10f));
+		PlayerNode child = branch.childNode.GetComponent<PlayerNode>();
+		RainingWarnings warnings = Play.Find<RainingWarnings>("Raining Warnings");
+
+		Assert.True(Play.Until(() => child.size > 7500f * 0.66f, 60f));
+		Play.Do("wait 0.5");
+		Assert.Equal(1, warnings.objectsRequestingWarning);
+		Assert.True(GameObject.Find("Warning(Clone)").particleSystem.enableEmission);
+		Assert.Equal("", Play.Find<Arbiter>("Arbiter").state);
+
+		Assert.True(Play.Until(() => Play.Find<Arbiter>("Arbiter").state == "defeat", 60f));
+		Play.Do("wait 0.1");
+		Assert.Equal(7500f, child.size);
+		Assert.True(Play.Shows("label", "Max Node Size Exceeded") && Play.Shows("button", "Reload") && Play.Shows("button", "Exit"));
 	}
 
 	[Fact]
@@ -191,5 +296,72 @@ public class JobTests
 		Play.Do("key Left 1", "key Down 1");
 		Assert.Equal(-15000f, cc.transform.position.x, 0);
 		Assert.True(Mathf.Abs(cc.transform.position.z) <= 15000f);
+	}
+
+	[Fact]
+	public void J14_ThePointerOverANodeOrBranchShowsItsTextAndMovingOffHidesIt()
+	{
+		Play.StartSmallNetwork(2000f);
+		GameObject parent = Play.PlaceFirstNode(new Vector3(2550f, 0f, -2550f));
+		Vector3 ground = new Vector3(-5000f, 0f, 5000f);
+		Play.Do("wait 0.5", "click " + Play.At(parent.transform.position + new Vector3(0f, 0f, -1900f)));
+
+		Play.Do("mouse " + Play.At(parent.transform.position + new Vector3(0f, 0f, -1500f)), "wait 0.2");
+		Assert.True(Play.TextShowing("Remaining: "));
+		Play.Do("mouse " + Play.At(ground), "wait 0.2");
+		Assert.False(Play.TextShowing("Remaining: "));
+
+		Play.Do("mouse " + Play.At(parent.transform.position), "wait 1.2");
+		Assert.True(Play.TextShowing("Income: "));
+		Play.Do("mouse " + Play.At(ground), "wait 1.2");
+		Assert.False(Play.TextShowing("Income: "));
+
+		Node node = Play.CappedNodes(parent.transform.position)[0];
+		Play.Do("mouse " + Play.At(node.transform.position), "wait 1.2");
+		Assert.True(Play.TextShowing("\n+5</color>"));
+		Play.Do("mouse " + Play.At(ground), "wait 1.2");
+		Assert.False(Play.TextShowing("\n+5</color>"));
+
+		Branch branch = node.parentBranch.GetComponent<Branch>();
+		Play.Do("mouse " + Play.At(branch.transform.TransformPoint(new Vector3(0f, 0f, 100f))), "wait 0.2");
+		Assert.True(branch.displayText && Play.TextShowing(">+5</color>"));
+		Play.Do("mouse " + Play.At(ground), "wait 0.2");
+		Assert.False(branch.displayText);
+	}
+
+	[Fact]
+	public void J15_TheEightTipsTypeInAndOutInTurnAndThePlacementTipWaitsForTheFirstNode()
+	{
+		Play.Start("0");
+		HelperText helper = Play.Find<HelperText>("Helper Text");
+		string[] tips = { helper.wasdString, helper.placeString, helper.connectString, helper.timeString,
+			helper.expansionString, helper.winString, helper.loseString, helper.limitString };
+		List<string> shown = new List<string>();
+		System.Func<string> tip = () => Engine.drawn.Find(d => d.kind == "label" && d.rect.x > Screen.width / 2f && d.rect.y > Screen.height / 2f)?.text;
+
+		Play.Do("wait 0.1");
+		Assert.True(tip().Length < helper.wasdString.Length);
+		for (int i = 0; i < 60 * 30; i++)
+		{
+			Play.Do("wait 0.1");
+			if (tips.Contains(tip()) && !shown.Contains(tip()))
+			{
+				shown.Add(tip());
+			}
+		}
+		Assert.Equal(tips.Take(2), shown);
+		Assert.Equal(helper.placeString, tip());
+
+		Play.PlaceFirstNode(new Vector3(5000f, 0f, 5000f));
+		Assert.True(Play.Until(() => tip() != helper.placeString, 3f));
+		Assert.True(Play.Until(() =>
+		{
+			if (tips.Contains(tip()) && !shown.Contains(tip()))
+			{
+				shown.Add(tip());
+			}
+			return tip() == null;
+		}, 100f));
+		Assert.Equal(tips, shown);
 	}
 }

@@ -87,4 +87,26 @@ static class Play
 		Do("click " + At(world));
 		return GameObject.Find("Player Node(Clone)");
 	}
+
+	/// <summary>
+	/// A level whose network ends in two capped nodes at the ends of its first branches, which it
+	/// grows ten times as fast as the game's default, and whose first node starts with the given cash.
+	/// </summary>
+	public static void StartSmallNetwork(float startCash)
+	{
+		Start("0");
+		NetworkCreator network = Find<NetworkCreator>("Network");
+		network.startNodeValue = 10f;
+		network.branchPrefab.GetComponent<Branch>().flowSpeed = 100f;
+		Controls.playerStartNodeSize = startCash;
+	}
+
+	/// <summary>
+	/// Plays until the network's two capped nodes stand, nearest to a point first.
+	/// </summary>
+	public static List<Node> CappedNodes(Vector3 nearest)
+	{
+		Assert.True(Until(() => Tagged("Node").Count == 2, 30f));
+		return Tagged("Node").Select(go => go.GetComponent<Node>()).OrderBy(n => Vector3.Distance(n.transform.position, nearest)).ToList();
+	}
 }
