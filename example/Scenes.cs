@@ -114,6 +114,18 @@ public static class Scenes
 		terrain.simpleTerrainPrefab = simpleTerrainPrefab;
 		terrain.pointColor = Opaque;
 
+		// On the layer "Ignore Raycast", so that its growing sphere catches neither the pointer's ray
+		// nor the branches'.
+		GameObject searcherPrefab = Prefab("Searcher", "Untagged");
+		searcherPrefab.layer = 2;
+		searcherPrefab.AddComponent<SphereCollider>();
+		Particles(searcherPrefab);
+		Searcher searcher = searcherPrefab.AddComponent<Searcher>();
+		searcher.oceColor = Opaque;
+		searcher.branchColor = Opaque;
+		searcher.nodeColor = Opaque;
+
+		cc.loSearchPrefab = searcherPrefab;
 		cc.playerNodePrefab = playerNodePrefab;
 		cc.playerBranchPrefab = playerBranchPrefab;
 		cc.linePriceTextPrefab = text;

@@ -360,7 +360,7 @@ public class CameraControls : MonoBehaviour
 	{
 		if(!foundLabeledObjects)
 		{
-
+			FindLabeledObjects();
 		}
 	}
 

@@ -364,4 +364,30 @@ public class JobTests
 		}, 100f));
 		Assert.Equal(tips, shown);
 	}
+
+	[Fact]
+	public void J16_ASearchSphereGrowsFromTheFirstNodeBurstsOnNetworkObjectsAndStopsAtFour()
+	{
+		Play.Start("0");
+		// The player waits with the first node until the network has grown past its first branches.
+		Play.SkipIntro();
+		Play.Do("key 4");
+		Assert.True(Play.Until(() => Play.Tagged("Branch").Count >= 6, 60f));
+		GameObject node = Play.PlaceFirstNode(new Vector3(5000f, 0f, 5000f));
+		Play.Do("wait 0.1");
+		Searcher searcher = GameObject.Find("Searcher(Clone)").GetComponent<Searcher>();
+		Assert.Equal(node.transform.position, searcher.transform.position);
+		float radius = searcher.GetComponent<SphereCollider>().radius;
+		Play.Do("wait 0.2");
+		Assert.True(searcher.GetComponent<SphereCollider>().radius > radius);
+
+		Assert.True(Play.Until(() => searcher.foundGOs.Count > 0, 30f));
+		Assert.True(searcher.particleSystem.particleCount > 0);
+		Assert.True(Play.Until(() => searcher.foundGOs.Count >= 4, 120f));
+		Assert.Equal(4, searcher.foundGOs.Count);
+		Assert.All(searcher.foundGOs.ToArray(), go => Assert.True(((GameObject)go).CompareTag("Branch") || ((GameObject)go).CompareTag("Node")));
+		radius = searcher.GetComponent<SphereCollider>().radius;
+		Play.Do("wait 1");
+		Assert.Equal(radius, searcher.GetComponent<SphereCollider>().radius);
+	}
 }
