@@ -172,6 +172,7 @@ public class JobTests
 		Assert.Equal(branch.getSize() - 5f, -node.accumulationRate, 3);
 		Assert.Contains(node.gameObject, Play.Find<Arbiter>("Arbiter").connectedNodes.ToArray());
 		Assert.Equal(0f, parent.accumulationRate);
+		Assert.Equal("", Play.Find<Arbiter>("Arbiter").state);
 
 		Assert.True(Play.Until(() => parent.accumulationRate > 0f, 60f));
 		Assert.Equal(branch.getSize(), parent.accumulationRate);
@@ -233,7 +234,9 @@ public class JobTests
 		Assert.True(Play.Until(() => Play.Find<Arbiter>("Arbiter").state == "defeat", 60f));
 		Play.Do("wait 0.1");
 		Assert.Equal(7500f, child.size);
-		Assert.True(Play.Shows("label", "Max Node Size Exceeded") && Play.Shows("button", "Reload") && Play.Shows("button", "Exit"));
+		Assert.True(Play.Shows("button", "Reload") && Play.Shows("button", "Exit"));
+		// The reason is wider than the screen at the label's size, so its font is shrunk to fit.
+		Assert.InRange(Engine.drawn.Find(d => d.text == "Max Node Size Exceeded").rect.width, 1f, Screen.width);
 	}
 
 	[Fact]
