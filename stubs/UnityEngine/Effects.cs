@@ -101,8 +101,8 @@ namespace UnityEngine
 	{
 		public bool useWorldSpace = true;
 		Vector3[] positions = new Vector3[2];
-		public Color startColor, endColor;
-		public float startWidth, endWidth;
+		Color startColor, endColor;
+		float startWidth, endWidth;
 
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
 		public Vector3 GetPosition(int index) { return positions[index]; }

@@ -169,7 +169,6 @@ namespace UnityEngine
 		public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
 		public Renderer renderer { get { return gameObject.renderer; } }
 		public Camera camera { get { return gameObject.GetComponent<Camera>(); } }
-		public string tag { get { return gameObject.tag; } }
 
 		public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
 
