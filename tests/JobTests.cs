@@ -309,21 +309,18 @@ public class JobTests
 		Vector3 ground = new Vector3(-5000f, 0f, 5000f);
 		Play.Do("wait 0.5", "click " + Play.At(parent.transform.position + new Vector3(0f, 0f, -1900f)));
 
-		Play.Do("mouse " + Play.At(parent.transform.position + new Vector3(0f, 0f, -1500f)), "wait 0.2");
-		Assert.True(Play.TextShowing("Remaining: "));
-		Play.Do("mouse " + Play.At(ground), "wait 0.2");
-		Assert.False(Play.TextShowing("Remaining: "));
-
-		Play.Do("mouse " + Play.At(parent.transform.position), "wait 1.2");
-		Assert.True(Play.TextShowing("Income: "));
-		Play.Do("mouse " + Play.At(ground), "wait 1.2");
-		Assert.False(Play.TextShowing("Income: "));
-
+		// Texts of nodes are refreshed once a second, those of branches every frame.
+		System.Action<Vector3, string, string> hover = (at, text, wait) =>
+		{
+			Play.Do("mouse " + Play.At(at), wait);
+			Assert.True(Play.TextShowing(text));
+			Play.Do("mouse " + Play.At(ground), wait);
+			Assert.False(Play.TextShowing(text));
+		};
+		hover(parent.transform.position + new Vector3(0f, 0f, -1500f), "Remaining: ", "wait 0.2");
+		hover(parent.transform.position, "Income: ", "wait 1.2");
 		Node node = Play.CappedNodes(parent.transform.position)[0];
-		Play.Do("mouse " + Play.At(node.transform.position), "wait 1.2");
-		Assert.True(Play.TextShowing("\n+5</color>"));
-		Play.Do("mouse " + Play.At(ground), "wait 1.2");
-		Assert.False(Play.TextShowing("\n+5</color>"));
+		hover(node.transform.position, "\n+5</color>", "wait 1.2");
 
 		Branch branch = node.parentBranch.GetComponent<Branch>();
 		Play.Do("mouse " + Play.At(branch.transform.TransformPoint(new Vector3(0f, 0f, 100f))), "wait 0.2");
