@@ -90,6 +90,7 @@ public class Branch : MonoBehaviour
 					// delayed amount.
 					s.target.SendMessage ("UpdateValues", s.updateAmount);
 					scheduledUpdates.RemoveAt (i);
+					i--;
 				}
 			}
 		}
@@ -116,7 +117,7 @@ public class Branch : MonoBehaviour
 	{
 		// The split-off child branch takes the remainder of the flow. Its spawnedNode is preset so
 		// it does not create a second node at this end. If the amount is not below size, the
-		// existing child node is disconnected instead.
+		// child node, once it has appeared, is disconnected instead.
 		if (size > givenAmount) {
 			childBranch = (GameObject)Instantiate (branchPrefab, branchEnd, transform.rotation);
 			Branch b = childBranch.GetComponent<Branch> ();
@@ -127,14 +128,16 @@ public class Branch : MonoBehaviour
 		}
 		else {
 			print ("not large enough to spawn child");
-			childNode.GetComponent<Node> ().Disconnect ();
+			if (childNode != null) {
+				childNode.GetComponent<Node> ().Disconnect ();
+			}
 		}
-		// givenSplitPoint is in this branch's local space.
+		// givenSplitPoint is a world point.
 		length = Vector3.Distance (givenSplitPoint, transform.position);
 		if (size < 0) {
 			size = 0;
 		}
-		branchEnd = transform.TransformPoint (givenSplitPoint);
+		branchEnd = givenSplitPoint;
 		// The lifetime matches the travel time, so particles die at the branch end. The emission
 		// rate keeps the particle count proportional to size. For example, length 50 at flowSpeed
 		// 10 gives 5 s, and size 100 then gives 20 particles per second.
@@ -150,11 +153,11 @@ public class Branch : MonoBehaviour
 			scheduledUpdates = new ArrayList ();
 		}
 		if (childBranch != null) {
-			ScheduledUpdate sup = new ScheduledUpdate (particleSystem.startLifetime, -size, childBranch);	
+			ScheduledUpdate sup = new ScheduledUpdate (Time.time + particleSystem.startLifetime, -size, childBranch);	
 			scheduledUpdates.Add (sup);
 		}
 		if (childNode != null) {
-			ScheduledUpdate sup = new ScheduledUpdate (particleSystem.startLifetime, -size, childNode);
+			ScheduledUpdate sup = new ScheduledUpdate (Time.time + particleSystem.startLifetime, -size, childNode);
 			scheduledUpdates.Add (sup);
 		}
 		// Zeroed only after the negative amounts above have captured the old size.
@@ -165,9 +168,12 @@ public class Branch : MonoBehaviour
 	
 	public void UpdateValues (float givenAmount)
 	{
+		formerSize = size;
 		size += givenAmount;
-		// A negative size cuts this branch off and passes the loss on to its children.
+		// A negative size cuts this branch off and passes the loss of its former size on to its
+		// children.
 		if (size < 0) {
+			size = formerSize;
 			Disconnect ();
 		}
 	}
@@ -193,6 +199,7 @@ public class Branch : MonoBehaviour
 			lr.SetPosition (1, _endpoint);
 		} else {
 			lrLength = length;
+			lr.SetPosition (1, transform.TransformPoint (new Vector3 (0, 0, length)));
 		}
 	}
 
@@ -201,7 +208,7 @@ public class Branch : MonoBehaviour
 		length = givenLength;
 		size = givenSize;
 		parentNode = givenParent;
-		branchEnd = new Vector3 (0, 0, transform.position.z + length);
+		branchEnd = new Vector3 (0, 0, length);
 		branchEnd = transform.TransformPoint (branchEnd);
 
 		thePS = gameObject.particleSystem;
@@ -211,7 +218,7 @@ public class Branch : MonoBehaviour
 		initialized = true;
 		startTime = Time.time;
 		spawnNodeTime = startTime + thePS.startLifetime;
-		worldPosition = transform.TransformPoint (transform.position);
+		worldPosition = transform.position;
 
 		#region create and adjust the boxCollider
 
@@ -295,12 +302,11 @@ public class Branch : MonoBehaviour
 		string beginningColorString = "<color=#";
 		string endOfStartString = ">";
 		
-		// Each channel is written as a rounded percentage from 0 to 100, and FFMaybe replaces 100
-		// with "ff".
-		string redFloat = FFMaybe (Mathf.Round (c.r * 100).ToString ());
-		string greenFloat = FFMaybe (Mathf.Round (c.g * 100).ToString ());
-		string blueFloat = FFMaybe (Mathf.Round (c.b * 100).ToString ());
-		string alphaFloat = FFMaybe (Mathf.Round (c.a * 100).ToString ());
+		// Each channel is written as two hex digits from 00 to ff.
+		string redFloat = Mathf.RoundToInt (c.r * 255).ToString ("x2");
+		string greenFloat = Mathf.RoundToInt (c.g * 255).ToString ("x2");
+		string blueFloat = Mathf.RoundToInt (c.b * 255).ToString ("x2");
+		string alphaFloat = Mathf.RoundToInt (c.a * 255).ToString ("x2");
 		
 		string compoundColorString = redFloat + greenFloat + blueFloat + alphaFloat;
 		

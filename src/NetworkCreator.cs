@@ -34,7 +34,7 @@ public class NetworkCreator : MonoBehaviour
         Vector3 eule = transform.eulerAngles;
         // True while the current yaw, read in radians, is below the target.
         bool flag = (eule.y * Mathf.Deg2Rad < branchAngle);
-        if (!flag)
+        if (flag)
         {
             // The rate is in radians per second: π over 2 seconds is about 1.57. It is converted
             // to degrees on the next line.
@@ -44,7 +44,7 @@ public class NetworkCreator : MonoBehaviour
         }
         // Clamps any overshoot back to the exact target yaw.
         if (eule.y * Mathf.Deg2Rad > branchAngle) { transform.eulerAngles = new Vector3(0f, branchAngle * Mathf.Rad2Deg, 0f); }
-        if (flag && !spawnedBranches)
+        if (!flag && !spawnedBranches)
         {
             Vector3 branchEule = new Vector3(0f, branchAngle * Mathf.Rad2Deg, 0f);
             // Works out to π + branchAngle. For example, π/2 gives 3π/2, the opposite direction.
@@ -108,7 +108,7 @@ public class NetworkCreator : MonoBehaviour
 		for (int i = 0; i < bins.Length; i++)
 		{
 			float posOffset = normalRandomVal - bins[i];
-			if (posOffset < binSize)
+			if (posOffset <= 0)
 			{
 				return bins[i];
 			}

@@ -95,7 +95,7 @@ public class Node : MonoBehaviour
     /// </summary>
     void UpdateSize()
     {
-        if (size > 0)
+        if (size >= 0)
         {
             float accumulationValue = accumulationRate * Time.deltaTime;
             size += accumulationValue;
@@ -226,17 +226,17 @@ public class Node : MonoBehaviour
     }
 
     /// <summary>
-    /// Each channel is scaled to 0–100 and written in decimal. Only exactly 100 is written as "ff".
+    /// Each channel is written as two hex digits from 00 to ff.
     /// </summary>
     string colorToHexString(Color c)
     {
         string start = "<color=#";
         string end = ">";
 
-        string r = FFMaybe(Mathf.Round(c.r * 100f).ToString());
-        string g = FFMaybe(Mathf.Round(c.g * 100f).ToString());
-        string b = FFMaybe(Mathf.Round(c.b * 100f).ToString());
-        string a = FFMaybe(Mathf.Round(c.a * 100f).ToString());
+        string r = Mathf.RoundToInt(c.r * 255f).ToString("x2");
+        string g = Mathf.RoundToInt(c.g * 255f).ToString("x2");
+        string b = Mathf.RoundToInt(c.b * 255f).ToString("x2");
+        string a = Mathf.RoundToInt(c.a * 255f).ToString("x2");
 
         string hex = r + g + b + a;
 
@@ -404,7 +404,7 @@ public class Node : MonoBehaviour
             arbiter.nodeCount++;
         }
 
-        worldPosition = this.transform.TransformPoint(this.transform.position);
+        worldPosition = this.transform.position;
     }
 
     /// <summary>
@@ -441,7 +441,7 @@ public class Node : MonoBehaviour
         for (int i = 0; i < bins.Length; i++)
         {
             float posOffset = normalRandomVal - bins[i];
-            if (posOffset < binSize)
+            if (posOffset <= 0)
             {
                 return bins[i];
             }
