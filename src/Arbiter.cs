@@ -247,9 +247,9 @@ public class Arbiter : MonoBehaviour
 			Time.timeScale = 0;
 		}
 		if (Time.timeScale > 0) {
-			// Each step is divided by the scale captured at the start of the ending. This makes
-			// the slowdown rate relative to that starting value, with timeToEnd setting its pace.
-			Time.timeScale -= (1 / timeToEnd) * (Time.deltaTime / endTimeScale);
+			// Each step takes the scale captured at the start of the ending down by its share of
+			// the real time of the frame, so time stops timeToEnd real seconds after the ending.
+			Time.timeScale -= (endTimeScale / timeToEnd) * (Time.deltaTime / Time.timeScale);
 		}
 	}
 }

@@ -141,13 +141,13 @@ public class CameraControls : MonoBehaviour
 
 		if(tCamPos.z > gameBoundsX)
 		{
-			Vector3	tNewCamPos = new Vector3(tCamPos.x, tCamPos.y, gameBoundsX);
+			Vector3	tNewCamPos = new Vector3(gameObject.transform.position.x, tCamPos.y, gameBoundsX);
 			gameObject.transform.position = tNewCamPos;
 		}
 
 		if(tCamPos.z < (gameBoundsX * -1))
 		{
-			Vector3	tNewCamPos = new Vector3(tCamPos.x, tCamPos.y, (gameBoundsX * -1));
+			Vector3	tNewCamPos = new Vector3(gameObject.transform.position.x, tCamPos.y, (gameBoundsX * -1));
 			gameObject.transform.position = tNewCamPos;
 		}
 	}
@@ -369,12 +369,11 @@ public class CameraControls : MonoBehaviour
 		string tColorString = "<color=#";
 		string tPercentForm = ">";
 
-		// Each channel is written as its rounded percentage 0 to 100, with 100 replaced by "ff";
-		// e.g. red 0.5 gives "50".
-		string rString = FFMaybe(Mathf.Round(c.r * 100).ToString());
-		string gString = FFMaybe(Mathf.Round(c.g * 100).ToString());
-		string bString = FFMaybe(Mathf.Round(c.b * 100).ToString());
-		string aString = FFMaybe(Mathf.Round(c.a * 100).ToString());
+		// Each channel is written as two hex digits from 00 to ff; e.g. red 0.5 gives "80".
+		string rString = Mathf.RoundToInt(c.r * 255).ToString("x2");
+		string gString = Mathf.RoundToInt(c.g * 255).ToString("x2");
+		string bString = Mathf.RoundToInt(c.b * 255).ToString("x2");
+		string aString = Mathf.RoundToInt(c.a * 255).ToString("x2");
 
 		string combinedValues = rString + gString + bString + aString;
 	
@@ -478,13 +477,12 @@ public class CameraControls : MonoBehaviour
 		{
 			legalLR.SetPosition(1, mouseRaycastHit.point);
 
-			// Node & branch spawny bit
-			if(Input.GetAxis("Left Mouse") > 0 && Time.time > spawnBranchTime)
+			// Node & branch spawny bit; a click with nothing hit makes no branch.
+			if(Input.GetAxis("Left Mouse") > 0 && Time.time > spawnBranchTime && mouseRaycastHit.collider != null)
 			{
 				bool willSpawnNode = false;
 
-				// Ending on a network branch asks the new branch to make a node; this reads the
-				// collider, so a click with nothing hit would fail here.
+				// Ending on a network branch asks the new branch to make a node.
 				if(mouseRaycastHit.collider.CompareTag("Branch"))
 				{
 					willSpawnNode = true;
@@ -538,6 +536,11 @@ public class CameraControls : MonoBehaviour
 			if(mouseRaycastHit.collider != null
 			&& ObjectIsSelectable(mouseRaycastHit.collider.gameObject))
 			{
+				// Another node waits for the branch delay too, so this click spawns nothing from it.
+				if(selectedObject != mouseRaycastHit.collider.gameObject)
+				{
+					recentlySelected = true;
+				}
 				selectedObject = mouseRaycastHit.collider.gameObject;
 			}
 		}
@@ -682,9 +685,9 @@ public class CameraControls : MonoBehaviour
 		&& Time.time > nextTimeShiftTime)
 		{
 			Time.timeScale = 1f;
-			// Each hotkey pushes the next allowed shift later; dividing by the new scale keeps
+			// Each hotkey pushes the next allowed shift later; multiplying by the new scale keeps
 			// that wait in real seconds.
-			nextTimeShiftTime += timeBetweenSelections / Time.timeScale;
+			nextTimeShiftTime = Time.time + timeBetweenSelections * Time.timeScale;
 		}
 		
 		// Normal (Slowest)
@@ -693,7 +696,7 @@ public class CameraControls : MonoBehaviour
 		{
 			// With timeBetweenTimeShifts at 2 the hotkeys give scales 1, 2, 4 and 8.
 			Time.timeScale = 1f * timeBetweenTimeShifts;
-			nextTimeShiftTime += timeBetweenSelections / Time.timeScale;
+			nextTimeShiftTime = Time.time + timeBetweenSelections * Time.timeScale;
 		}
 		
 		// Double (Medium)
@@ -701,7 +704,7 @@ public class CameraControls : MonoBehaviour
 		&& Time.time > nextTimeShiftTime)
 		{
 			Time.timeScale = 2f * timeBetweenTimeShifts;
-			nextTimeShiftTime += timeBetweenSelections / Time.timeScale;
+			nextTimeShiftTime = Time.time + timeBetweenSelections * Time.timeScale;
 		}
 		
 		// Quadruple (Fastest)
@@ -709,7 +712,7 @@ public class CameraControls : MonoBehaviour
 		&& Time.time > nextTimeShiftTime)
 		{
 			Time.timeScale = 4f * timeBetweenTimeShifts;
-			nextTimeShiftTime += timeBetweenSelections / Time.timeScale;
+			nextTimeShiftTime = Time.time + timeBetweenSelections * Time.timeScale;
 		}	
 	}
 

@@ -56,8 +56,11 @@ public class HelperText : MonoBehaviour
 				
 			}
 			
-			// Lifespan counts the real-time fraction shown, 0 to 1, whatever the scale.
-			lifespan += (1/timeToDisplay) * (Time.deltaTime/Time.timeScale);
+			// Lifespan counts the real-time fraction shown, 0 to 1, whatever the scale. It stands
+			// still while the tip is kept alive or time is stopped.
+			if(!keepAlive && Time.timeScale > 0){
+				lifespan += (1/timeToDisplay) * (Time.deltaTime/Time.timeScale);
+			}
 			
 			if(lastTimeScale != Time.timeScale){
 				// On a scale change the rest of the display is recomputed at the new scale, e.g.
@@ -91,7 +94,7 @@ public class HelperText : MonoBehaviour
 				if(keepAlive){
 					// Keep-alive moves the end forward each frame, so the tip stays until that
 					// flag is cleared.
-					endTime += Time.deltaTime * Time.timeScale;
+					endTime += Time.deltaTime;
 				}
 				
 				float timeLeft = endTime - Time.time;
@@ -167,7 +170,7 @@ public class HelperText : MonoBehaviour
 			if(!typeoutImmediately){
 				// Leaves just one typing period before the end, so the text starts erasing at
 				// once; later calls are ignored.
-				endTime = Time.time + (typeTime * Time.timeScale);
+				endTime = Time.time + typeTime;
 				
 				typeoutImmediately = true;
 			}

@@ -116,7 +116,7 @@ public class SimpleTerrain : MonoBehaviour {
 			
 			for(int i = 0; i < loopLength; i++)
 			{
-				if(i + particlesSpawned < squarePos.Length)
+				if(particlesSpawned < squarePos.Length)
 				{
 					if (particlesSpawned < Mathf.RoundToInt(squareCount / 2))
 					{

@@ -134,7 +134,7 @@ public class Terrain : MonoBehaviour
 			float percentToFinish = timeDelta / secondsToSpawn;//percent done
 		
 			//when not done spawning the particles
-			if(percentToFinish < 1) 
+			if(placementParticlesSpawned < squarePos.Length) 
 			{
 				//how many particles to spawn while this loop is going
 				int loopLength = Mathf.CeilToInt(percentToFinish * squarePos.Length) - placementParticlesSpawned;
@@ -142,7 +142,7 @@ public class Terrain : MonoBehaviour
 				for(int i = 0; i < loopLength; i++)
 				{
 					//ensure we don't select an index outside of the array
-					if(i + placementParticlesSpawned < squarePos.Length)
+					if(placementParticlesSpawned < squarePos.Length)
 					{
 						Vector3 givenPos = squarePos[placementParticlesSpawned];
 						Vector3 posDelta = transform.position;//get the shift in positon
@@ -189,14 +189,14 @@ public class Terrain : MonoBehaviour
 		//what percent we are to being done spawning
 		float percentToFinish = timeDelta / secondsToSpawn;
 		
-		if(percentToFinish < 1) //not done yet...
+		if(particlesSpawned < squarePos.Length) //not done yet...
 		{
 			//how many particles to spawn while this loop is going
 			int loopLength = Mathf.CeilToInt(percentToFinish * squarePos.Length) - particlesSpawned;
 			
 			for(int i = 0; i < loopLength; i++)
 			{
-				if(i + particlesSpawned < squarePos.Length)
+				if(particlesSpawned < squarePos.Length)
 				{
 					// Both branches emit the same point for now.
 					if (particlesSpawned < Mathf.RoundToInt(squareCount / 2))

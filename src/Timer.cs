@@ -39,8 +39,10 @@ public class Timer : MonoBehaviour {
 		// resizes of the window don't move the label.
 		xPos = Screen.width * xPos;
 		yPos = Screen.height * yPos;
-		// The centering offsets use the width and height from the inspector, before they are set
-		// from the screen size below.
+		//make the area visible by scaling to the screen
+		width = Screen.width * 0.3f;
+		height = Screen.height * 0.1f;
+		// The centering offsets use the width and height set from the screen size above.
 		xOffset = width / 2;
 		yOffset = height / 2;
 		
@@ -50,9 +52,6 @@ public class Timer : MonoBehaviour {
 			xPos -= xOffset;
 			yPos -= yOffset;
 		}
-		//make the area visible by scaling to the screen
-		width = Screen.width * 0.3f;
-		height = Screen.height * 0.1f;
 		
 		lastTimeScale = Time.timeScale;
 		currentColor = labelColor;
