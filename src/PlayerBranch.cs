@@ -162,6 +162,7 @@ public class PlayerBranch : MonoBehaviour
 				else if (cbR.size == 0)
 				{
 					UpdateValues(flowSize * -1f);
+					lastCBSize = cbR.size;
 				}
 				else
 				{
@@ -182,9 +183,9 @@ public class PlayerBranch : MonoBehaviour
 
 		// With size 10 and flowSize 4, a givenValue of 12 sets flowSize to 10 and passes 6. With
 		// flowSize 4, a givenValue of -7 sets flowSize to 0 and passes -4.
-		if (givenValue > size || flowSize + givenValue < 0f)
+		if (flowSize + givenValue > size || flowSize + givenValue < 0f)
 		{
-			if (givenValue > size)
+			if (flowSize + givenValue > size)
 			{
 				cbAmt = size - flowSize;
 				flowSize = size;
@@ -341,10 +342,12 @@ public class PlayerBranch : MonoBehaviour
 	void SetEndPoint(Vector3 givenEndPoint)
 	{
 		buildingCompleted = true;
+		// The part that will not be built no longer counts as the parent's debt.
+		parentNode.GetComponent<PlayerNode>().amountToBeBuilt -= length - amountBuilt;
 		amountBuilt = Vector3.Distance(transform.position, givenEndPoint);
 
 		builtLR.SetPosition(1, givenEndPoint);
-		branchEnd = transform.TransformPoint(givenEndPoint);
+		branchEnd = givenEndPoint;
 		length = amountBuilt;
 		thePS.startLifetime = length/flowSpeed;
 
@@ -368,8 +371,7 @@ public class PlayerBranch : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Delivers each update once its time passes. RemoveAt while moving forward skips the next
-	/// entry until the next frame.
+	/// Delivers each update once its time passes.
 	/// </summary>
 	void CheckForScheduledUpdates()
 	{
@@ -383,6 +385,7 @@ public class PlayerBranch : MonoBehaviour
 					float valueToPassToNode = su.updateAmount;
 					su.target.SendMessage("UpdateValues", valueToPassToNode);
 					scheduledUpdates.RemoveAt(i);
+					i--;
 				}
 			}
 		}
@@ -454,7 +457,7 @@ public class PlayerBranch : MonoBehaviour
 		startTime = Time.time;
 		spawnNodeTime = startTime + thePS.startLifetime;
 
-		worldPosition = transform.TransformPoint(transform.position);
+		worldPosition = transform.position;
 
 		//Add the BoxCollider and it's initial settings.
 		bc = gameObject.AddComponent<BoxCollider>();
@@ -582,10 +585,10 @@ public class PlayerBranch : MonoBehaviour
 	{
 		string partOne = "<color=#";
 		string partThree = ">";
-		string str1 = FFMaybe(Mathf.Round(c.r * 100f).ToString());
-		string str2 = FFMaybe(Mathf.Round(c.g * 100f).ToString());
-		string str3 = FFMaybe(Mathf.Round(c.b * 100f).ToString());
-		string str4 = FFMaybe(Mathf.Round(c.a * 100f).ToString());
+		string str1 = Mathf.RoundToInt(c.r * 255f).ToString("x2");
+		string str2 = Mathf.RoundToInt(c.g * 255f).ToString("x2");
+		string str3 = Mathf.RoundToInt(c.b * 255f).ToString("x2");
+		string str4 = Mathf.RoundToInt(c.a * 255f).ToString("x2");
 		
 		string partTwo = str1 + str2 + str3 + str4;
 		

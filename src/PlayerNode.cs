@@ -284,6 +284,7 @@ public class PlayerNode : MonoBehaviour
 					float valueToPassToBranch = su.updateAmount;
 					su.target.SendMessage("UpdateValues", valueToPassToBranch);
 					scheduledUpdates.RemoveAt(i);
+					i--;
 					adjustCBs = true;
 					print ("ADJUST CBS SET TO TRUE");
 					print ("accumulationRate is " + accumulationRate);
@@ -395,10 +396,10 @@ public class PlayerNode : MonoBehaviour
 	{
 		string partOne = "<color=#";
 		string partThree = ">";
-		string str1 = FFMaybe(Mathf.Round(c.r * 100f).ToString());
-		string str2 = FFMaybe(Mathf.Round(c.g * 100f).ToString());
-		string str3 = FFMaybe(Mathf.Round(c.b * 100f).ToString());
-		string str4 = FFMaybe(Mathf.Round(c.a * 100f).ToString());
+		string str1 = Mathf.RoundToInt(c.r * 255f).ToString("x2");
+		string str2 = Mathf.RoundToInt(c.g * 255f).ToString("x2");
+		string str3 = Mathf.RoundToInt(c.b * 255f).ToString("x2");
+		string str4 = Mathf.RoundToInt(c.a * 255f).ToString("x2");
 		
 		string partTwo = str1 + str2 + str3 + str4;
 		
@@ -426,11 +427,10 @@ public class PlayerNode : MonoBehaviour
 		
 		parentPlayerBranch = givenParent;
 		
-		worldPosition = transform.TransformPoint(transform.position);
+		worldPosition = transform.position;
 		
 		//If this is the initial node, then it has no parent
-		//and as such, we need to use a world position not
-		//a local position. 
+		//and as such, we need to use a world position. 
 		if (givenParent == null)
 		{
 			worldPosition = transform.position;
