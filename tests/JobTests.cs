@@ -88,10 +88,16 @@ public class JobTests
 	public void J5_TwoMirroredBranchesGrowFromTheCentreAndEndInNodesThatSplit()
 	{
 		Play.Start("0");
-		Play.Do("wait 0.1");
+		NetworkCreator network = Play.Find<NetworkCreator>("Network");
+		// The centre first turns to the branches' angle, then they grow.
+		Play.Do("wait 0.02");
+		Assert.Empty(Play.Tagged("Branch"));
+		Assert.True(Play.Until(() => Play.Tagged("Branch").Count > 0, 1f, Play.Frame));
+		float grownAt = Time.time;
 		List<GameObject> roots = Play.Tagged("Branch");
 		Assert.Equal(2, roots.Count);
 		Branch branch = roots[0].GetComponent<Branch>();
+		Assert.Equal(network.transform.eulerAngles.y, roots[0].transform.eulerAngles.y, 1);
 		Assert.Equal(180f, Mathf.Abs(roots[0].transform.eulerAngles.y - roots[1].transform.eulerAngles.y), 1);
 		Assert.Null(branch.childNode);
 
@@ -99,11 +105,18 @@ public class JobTests
 		Play.Do("key 4");
 		Assert.True(Play.Until(() => branch.childNode != null, 60f));
 		Node node = branch.childNode.GetComponent<Node>();
-		Assert.InRange(Time.time, branch.length / branch.flowSpeed, branch.length / branch.flowSpeed + 1f);
+		Assert.InRange(Time.time - grownAt, branch.length / branch.flowSpeed, branch.length / branch.flowSpeed + 1f);
 		Assert.Equal(0f, Vector3.Distance(branch.transform.TransformPoint(new Vector3(0f, 0f, branch.length)), node.transform.position), 1);
 		Assert.False(node.capped);
 		Assert.InRange(node.childBranches.Length, 2, 3);
 		Assert.Equal(node.size, node.childBranches.Sum(b => b.GetComponent<Branch>().size), 3);
+		Assert.All(node.childBranches.Select(go => go.GetComponent<Branch>()), b =>
+			Assert.Equal(0f, Vector3.Distance(b.transform.TransformPoint(new Vector3(0f, 0f, b.length)), b.branchEnd), 1));
+
+		// Lengths and angles are drawn from bins that each come up as often as another.
+		float[] draws = Enumerable.Range(0, 1000).Select(i => network.BinRandom(0f, 10f, 10)).ToArray();
+		Assert.InRange(draws.Count(d => d == 1f), 60, 140);
+		Assert.InRange(draws.Count(d => d == 10f), 60, 140);
 	}
 
 	[Fact]
@@ -116,7 +129,7 @@ public class JobTests
 		Assert.Equal(1, cc.theStateManager.activeState);
 
 		GameObject node = Play.PlaceFirstNode(new Vector3(5000f, 0f, -6000f));
-		Play.Do("wait 0.1");
+		Play.Do("key 4", "wait 0.1");
 
 		Assert.NotNull(node);
 		Assert.Equal(5000f, node.transform.position.x, 0);
@@ -124,6 +137,9 @@ public class JobTests
 		Assert.Same(node, cc.selectedObject);
 		Assert.Null(GameObject.Find("Terrain"));
 		Assert.NotNull(GameObject.Find("Simple Terrain(Clone)"));
+		// Every square of the simple grid shows, however many come in one frame.
+		Play.Do("wait 2");
+		Assert.Equal(100, Play.Find<ParticleSystem>("Simple Terrain(Clone)").particleCount);
 	}
 
 	[Fact]
@@ -131,13 +147,14 @@ public class JobTests
 	{
 		Play.Start("0");
 		CameraControls cc = Play.Controls;
+		cc.linePriceColor = new Color(1f, 0.5f, 0f, 1f);
 		GameObject parent = Play.PlaceFirstNode(new Vector3(5000f, 0f, 5000f));
 		Play.Do("mouse " + Play.At(new Vector3(5600f, 0f, 5000f)), "wait 2");
 
 		LineRenderer line = cc.GetComponent<LineRenderer>();
 		Assert.True(line.enabled);
 		Assert.Equal(5600f, line.GetPosition(1).x, 0);
-		Assert.True(Play.TextShowing(">600</color>"));
+		Assert.True(Play.TextShowing("<color=#ff8000ff>600</color>"));
 
 		Play.Do("click " + Play.At(new Vector3(5600f, 0f, 5000f)), "wait 1");
 		PlayerBranch branch = GameObject.Find("Player Branch(Clone)").GetComponent<PlayerBranch>();
@@ -151,6 +168,10 @@ public class JobTests
 
 		Play.Do("click " + Play.At(parent.transform.position));
 		Assert.Same(parent, cc.selectedObject);
+		// A click on another node selects it and builds nothing from it.
+		Play.Do("wait 0.5", "click " + Play.At(branch.childNode.transform.position));
+		Assert.Same(branch.childNode, cc.selectedObject);
+		Assert.Single(Play.Tagged("Player Branch"));
 		Play.Do("rclick");
 		Assert.Null(cc.selectedObject);
 	}
@@ -158,14 +179,15 @@ public class JobTests
 	[Fact]
 	public void J8_ABranchThatMeetsANetworkNodeConnectsAndItsFlowBecomesIncome()
 	{
-		Play.StartSmallNetwork(2000f);
+		// Cash enough to reach the node, but with a sphere too small to catch the pointer's ray to it.
+		Play.StartSmallNetwork(1200f);
 		PlayerNode parent = Play.PlaceFirstNode(new Vector3(2550f, 0f, -2550f)).GetComponent<PlayerNode>();
 		Play.Do("key 4");
 		Node node = Play.CappedNodes(parent.transform.position)[0];
 		Play.Do("wait 0.2", "click " + Play.At(node.transform.position));
 
 		PlayerBranch branch = GameObject.Find("Player Branch(Clone)").GetComponent<PlayerBranch>();
-		Assert.True(Play.Until(() => branch.buildingCompleted, 10f));
+		Assert.True(Play.Until(() => branch.buildingCompleted, 10f, Play.Frame));
 		float connectedAt = Time.time;
 		Assert.Same(node.gameObject, branch.connectedNode);
 		Assert.Null(branch.childNode);
@@ -174,9 +196,20 @@ public class JobTests
 		Assert.Equal(0f, parent.accumulationRate);
 		Assert.Equal("", Play.Find<Arbiter>("Arbiter").state);
 
-		Assert.True(Play.Until(() => parent.accumulationRate > 0f, 60f));
+		Assert.True(Play.Until(() => parent.accumulationRate > 0f, 60f, Play.Frame));
 		Assert.Equal(branch.getSize(), parent.accumulationRate);
 		Assert.InRange(Time.time - connectedAt, branch.length / branch.flowSpeed, branch.length / branch.flowSpeed + 1f);
+
+		// Drained by the branch, the node grows again at the rate of the branch that feeds it.
+		Play.Do("wait 1");
+		Assert.True(node.adjustedAR && node.size > 0f);
+
+		// A second branch drains the node again; the first then carries its whole size, no more.
+		Assert.True(Play.Until(() => parent.size > 1000f, 60f));
+		Play.Do("click " + Play.At(parent.transform.position), "wait 0.3", "click " + Play.At(node.transform.position));
+		PlayerBranch second = Play.Tagged("Player Branch").Select(go => go.GetComponent<PlayerBranch>()).Single(b => b != branch);
+		Assert.True(Play.Until(() => second.connectedNode != null && branch.flowSize > 5f, 60f));
+		Assert.Equal(branch.getSize(), branch.flowSize);
 	}
 
 	[Fact]
@@ -271,13 +304,14 @@ public class JobTests
 		Assert.Equal(4.5f, Time.timeScale);
 		Play.Do("scroll -10");
 		Assert.Equal(0.2f, Time.timeScale);
+		// A speed key takes effect a real second after the last one.
 		Play.Do("key 4");
 		Assert.Equal(8f, Time.timeScale);
-		Play.Do("key 3");
+		Play.Do("wait 1", "key 3");
 		Assert.Equal(4f, Time.timeScale);
-		Play.Do("key 2");
+		Play.Do("wait 1", "key 2");
 		Assert.Equal(2f, Time.timeScale);
-		Play.Do("key 1", "wait 0.1");
+		Play.Do("wait 1", "key 1", "wait 0.1");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(Play.Shows("label", "Speed: 1x"));
 	}
@@ -287,44 +321,57 @@ public class JobTests
 	{
 		Play.Start("0");
 		CameraControls cc = Play.Controls;
+		// A longer intro leaves the circling camera turned, so that its sideways moves run across
+		// both x and z.
+		cc.introTime = 21.25f;
 		Play.SkipIntro();
 		Vector3 start = cc.transform.position;
 
 		Play.Do("key D 1");
 		Assert.Equal(30f, Vector3.Distance(start, cc.transform.position), 0);
+		Assert.True(Mathf.Abs(cc.transform.position.x - start.x) > 10f && Mathf.Abs(cc.transform.position.z - start.z) > 10f);
 		Play.Do("key W 1");
 		Assert.Equal(start.y - 30f, cc.transform.position.y, 0);
 
 		cc.movementRate = 100000f;
-		Play.Do("key Left 1", "key Down 1");
-		Assert.Equal(-15000f, cc.transform.position.x, 0);
-		Assert.True(Mathf.Abs(cc.transform.position.z) <= 15000f);
+		Play.Do("key Left 1");
+		Assert.Equal(15000f, Mathf.Abs(cc.transform.position.x), 0);
+		Assert.Equal(15000f, Mathf.Abs(cc.transform.position.z), 0);
+		Play.Do("key Down 1");
+		Assert.Equal(15000f, Mathf.Abs(cc.transform.position.x), 0);
+		Assert.Equal(15000f, Mathf.Abs(cc.transform.position.z), 0);
 	}
 
 	[Fact]
 	public void J14_ThePointerOverANodeOrBranchShowsItsTextAndMovingOffHidesIt()
 	{
 		Play.StartSmallNetwork(2000f);
+		Branch branchPrefab = Play.Find<NetworkCreator>("Network").branchPrefab.GetComponent<Branch>();
+		branchPrefab.textColor = new Color32(255, 128, 0, 255);
+		branchPrefab.nodePrefab.GetComponent<Node>().textColor = new Color32(0, 128, 255, 255);
+		Play.Controls.playerNodePrefab.GetComponent<PlayerNode>().textColor = new Color32(0, 10, 0, 255);
+		Play.Controls.playerBranchPrefab.GetComponent<PlayerBranch>().textColor = new Color32(128, 0, 0, 128);
 		GameObject parent = Play.PlaceFirstNode(new Vector3(2550f, 0f, -2550f));
 		Vector3 ground = new Vector3(-5000f, 0f, 5000f);
 		Play.Do("wait 0.5", "click " + Play.At(parent.transform.position + new Vector3(0f, 0f, -1900f)));
 
-		// Texts of nodes are refreshed once a second, those of branches every frame.
-		System.Action<Vector3, string, string> hover = (at, text, wait) =>
+		// Texts of nodes are refreshed once a second, those of branches every frame; each is in
+		// its own colour.
+		System.Action<Vector3, string[], string> hover = (at, texts, wait) =>
 		{
 			Play.Do("mouse " + Play.At(at), wait);
-			Assert.True(Play.TextShowing(text));
+			Assert.All(texts, text => Assert.True(Play.TextShowing(text)));
 			Play.Do("mouse " + Play.At(ground), wait);
-			Assert.False(Play.TextShowing(text));
+			Assert.False(Play.TextShowing(texts[0]));
 		};
-		hover(parent.transform.position + new Vector3(0f, 0f, -1500f), "Remaining: ", "wait 0.2");
-		hover(parent.transform.position, "Income: ", "wait 1.2");
+		hover(parent.transform.position + new Vector3(0f, 0f, -1500f), new[] { "<color=#80000080>Remaining: " }, "wait 0.2");
+		hover(parent.transform.position, new[] { "<color=#000a00ff>Income: " }, "wait 1.2");
 		Node node = Play.CappedNodes(parent.transform.position)[0];
-		hover(node.transform.position, "\n+5</color>", "wait 1.2");
+		hover(node.transform.position, new[] { "\n+5</color>", "<color=#0080ffff>" }, "wait 1.2");
 
 		Branch branch = node.parentBranch.GetComponent<Branch>();
 		Play.Do("mouse " + Play.At(branch.transform.TransformPoint(new Vector3(0f, 0f, 100f))), "wait 0.2");
-		Assert.True(branch.displayText && Play.TextShowing(">+5</color>"));
+		Assert.True(branch.displayText && Play.TextShowing("<color=#ff8000ff>+5</color>"));
 		Play.Do("mouse " + Play.At(ground), "wait 0.2");
 		Assert.False(branch.displayText);
 	}
@@ -341,6 +388,8 @@ public class JobTests
 
 		Play.Do("wait 0.1");
 		Assert.True(tip().Length < helper.wasdString.Length);
+		// A pause holds the tips; they go on after it.
+		Play.Do("wait 1", "key Escape", "wait 1.1", "key Escape");
 		for (int i = 0; i < 60 * 30; i++)
 		{
 			Play.Do("wait 0.1");
@@ -351,6 +400,10 @@ public class JobTests
 		}
 		Assert.Equal(tips.Take(2), shown);
 		Assert.Equal(helper.placeString, tip());
+		// The placement tip stays at any speed, below normal too.
+		Play.Do("scroll -10", "wait 15");
+		Assert.Equal(helper.placeString, tip());
+		Play.Do("scroll 10");
 
 		Play.PlaceFirstNode(new Vector3(5000f, 0f, 5000f));
 		Assert.True(Play.Until(() => tip() != helper.placeString, 3f));

@@ -55,21 +55,23 @@ static class Play
 	}
 
 	/// <summary>
-	/// Waits a tenth of a second at a time until the condition holds, for at most the given real
-	/// seconds.
+	/// Waits a step, a tenth of a second unless given, at a time until the condition holds, for at
+	/// most the given real seconds.
 	/// </summary>
-	public static bool Until(Func<bool> condition, float seconds)
+	public static bool Until(Func<bool> condition, float seconds, float step = 0.1f)
 	{
-		for (float waited = 0f; !condition(); waited += 0.1f)
+		for (float waited = 0f; !condition(); waited += step)
 		{
 			if (waited > seconds)
 			{
 				return false;
 			}
-			Do("wait 0.1");
+			Do("wait " + step.ToString(CultureInfo.InvariantCulture));
 		}
 		return true;
 	}
+
+	public const float Frame = 1f / 60f;
 
 	public static CameraControls Controls { get { return Find<CameraControls>("Main Camera"); } }
 

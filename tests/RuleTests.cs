@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -113,6 +114,49 @@ public class RuleTests
 		Assert.Equal(networkBranch.size, branch.flowSize);
 		Assert.Equal(0f, node.accumulationRate);
 		Assert.Null(branch.childNode);
+	}
+
+	[Fact]
+	public void ABranchThatMeetsANetworkBranchBeforeItsNodeAppearsCutsItThere()
+	{
+		Play.Start("0");
+		Play.Controls.playerStartNodeSize = 2000f;
+		GameObject parent = Play.PlaceFirstNode(new Vector3(2550f, 0f, -2550f));
+		Branch networkBranch = Play.Tagged("Branch").Select(go => go.GetComponent<Branch>())
+			.OrderBy(b => Vector3.Distance(b.branchEnd, parent.transform.position)).First();
+		Vector3 onBranch = networkBranch.transform.TransformPoint(new Vector3(0f, 0f, networkBranch.length * 0.7f));
+		Play.Do("wait 0.5", "click " + Play.At(onBranch), "key 4");
+
+		PlayerBranch branch = GameObject.Find("Player Branch(Clone)").GetComponent<PlayerBranch>();
+		Assert.True(Play.Until(() => branch.buildingCompleted, 10f));
+		Assert.Null(networkBranch.childNode);
+		Assert.Same(networkBranch.gameObject, branch.connectedBranch);
+		Assert.Equal(0f, Vector3.Distance(branch.rHit.point, networkBranch.branchEnd), 1);
+	}
+
+	[Fact]
+	public void ACutNetworkNodeTakesTheFlowFromTheNodesBeyondItAfterTheTravelTime()
+	{
+		Play.StartSmallNetwork(2000f);
+		// The network's first nodes split once more, into capped nodes.
+		Play.Find<NetworkCreator>("Network").startNodeValue = 20f;
+		GameObject parent = Play.PlaceFirstNode(new Vector3(2550f, 0f, -2550f));
+		Play.Do("key 4");
+		Assert.True(Play.Until(() => Play.Tagged("Node").Count(go => go.GetComponent<Node>().capped) >= 2, 60f));
+		Node end = Play.Tagged("Node").Select(go => go.GetComponent<Node>()).Where(n => n.capped)
+			.OrderBy(n => Vector3.Distance(n.transform.position, parent.transform.position)).First();
+		Branch feeding = end.parentBranch.GetComponent<Branch>();
+		Branch cut = feeding.parentNode.GetComponent<Node>().parentBranch.GetComponent<Branch>();
+		Play.Do("click " + Play.At(cut.transform.TransformPoint(new Vector3(0f, 0f, cut.length * 0.7f))));
+
+		PlayerBranch branch = GameObject.Find("Player Branch(Clone)").GetComponent<PlayerBranch>();
+		Assert.True(Play.Until(() => branch.buildingCompleted, 10f, Play.Frame));
+		float cutAt = Time.time;
+		Play.Do("wait 0.1");
+		Assert.Equal(0f, feeding.size);
+		Assert.True(end.accumulationRate > 0f);
+		Assert.True(Play.Until(() => end.accumulationRate == 0f, 10f, Play.Frame));
+		Assert.InRange(Time.time - cutAt, feeding.length / feeding.flowSpeed, feeding.length / feeding.flowSpeed + 1f);
 	}
 
 	[Fact]
