@@ -169,8 +169,9 @@ public class HelperText : MonoBehaviour
 		public void TypeOutImmediately(){
 			if(!typeoutImmediately){
 				// Leaves just one typing period before the end, so the text starts erasing at
-				// once; later calls are ignored.
+				// once, and counts the display time as spent; later calls are ignored.
 				endTime = Time.time + typeTime;
+				lifespan = 1;
 				
 				typeoutImmediately = true;
 			}
