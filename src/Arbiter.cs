@@ -73,7 +73,7 @@ public class Arbiter : MonoBehaviour
 		guiSkin.button.fontSize = Mathf.RoundToInt (buttonSize * 0.5f);
 		float centerOfScreen = Screen.width / 2f;
 		float topButtonYPosition = labelY + (labelCalc.y / 2f);
-		float buttonYSpeedBetween = (emptyHeight - emptyAtBottom) / 3f;
+		float buttonYSpaceBetween = (emptyHeight - emptyAtBottom) / 3f;
 		GUIContent button1Content = new GUIContent (button1String);
 		Vector2 firstButtonCalc = guiSkin.button.CalcSize (button1Content);
 		firstButtonWidth = firstButtonCalc.x;
@@ -83,15 +83,15 @@ public class Arbiter : MonoBehaviour
 		GUIContent button3Content = new GUIContent (button3String);
 		Vector2 thirdButtonCalc = guiSkin.button.CalcSize (button3Content);
 		thirdButtonWidth = thirdButtonCalc.x;
-		float[] buttonWidths = {
+		float[] buttonXPositions = {
 			centerOfScreen - firstButtonCalc.x / 2f,
 			centerOfScreen - secondButtonCalc.x / 2f,
 			centerOfScreen - thirdButtonCalc.x / 2f};
 		for (int i = 0; i < 3; i++) {
 			// Buttons stack downward from below the label, one buttonSize apart. Button i uses
-			// width slot i: resume, reload, exit.
-			float buttonY = topButtonYPosition + buttonYSpeedBetween + buttonSize * i;
-			buttonPositions [i] = new Vector2 (buttonWidths [i], buttonY);
+			// x position i: resume, reload, exit.
+			float buttonY = topButtonYPosition + buttonYSpaceBetween + buttonSize * i;
+			buttonPositions [i] = new Vector2 (buttonXPositions [i], buttonY);
 		}
 	}
 

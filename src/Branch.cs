@@ -244,10 +244,10 @@ public class Branch : MonoBehaviour
 	void UpdateText ()
 	{
 		// Text scales with screen width. For example, 1024 px gives size 32.
-		int lengthOfScreen = Mathf.RoundToInt (Screen.width / 32f);
+		int fontSize = Mathf.RoundToInt (Screen.width / 32f);
 		int lines = 1;
 		float verticalSpacing = 1f;
-		float yOffset = lengthOfScreen * lines + (lengthOfScreen * verticalSpacing * lines) + arbitraryTextYOffset;
+		float yOffset = fontSize * lines + (fontSize * verticalSpacing * lines) + arbitraryTextYOffset;
 		
 		Vector3 position = new Vector3 (transform.position.x, 
 			transform.position.y + yOffset + textOffset, transform.position.z);
@@ -267,8 +267,8 @@ public class Branch : MonoBehaviour
 				position, Quaternion.identity);
 			textObject.transform.parent = transform;
 			tm = textObject.GetComponent<TextMesh> ();
-			tm.fontSize = lengthOfScreen;
-			tm.characterSize = lengthOfScreen;
+			tm.fontSize = fontSize;
+			tm.characterSize = fontSize;
 			tm.lineSpacing = verticalSpacing;
 			tm.text = textString;
 			Vector3 textPosition = textObject.transform.localPosition;
@@ -303,12 +303,12 @@ public class Branch : MonoBehaviour
 		string endOfStartString = ">";
 		
 		// Each channel is written as two hex digits from 00 to ff.
-		string redFloat = Mathf.RoundToInt (c.r * 255).ToString ("x2");
-		string greenFloat = Mathf.RoundToInt (c.g * 255).ToString ("x2");
-		string blueFloat = Mathf.RoundToInt (c.b * 255).ToString ("x2");
-		string alphaFloat = Mathf.RoundToInt (c.a * 255).ToString ("x2");
+		string redHex = Mathf.RoundToInt (c.r * 255).ToString ("x2");
+		string greenHex = Mathf.RoundToInt (c.g * 255).ToString ("x2");
+		string blueHex = Mathf.RoundToInt (c.b * 255).ToString ("x2");
+		string alphaHex = Mathf.RoundToInt (c.a * 255).ToString ("x2");
 		
-		string compoundColorString = redFloat + greenFloat + blueFloat + alphaFloat;
+		string compoundColorString = redHex + greenHex + blueHex + alphaHex;
 		
 		return beginningColorString + compoundColorString + endOfStartString;
 	}

@@ -367,7 +367,7 @@ public class CameraControls : MonoBehaviour
 	string colorToHexString(Color c)
 	{
 		string tColorString = "<color=#";
-		string tPercentForm = ">";
+		string tEndOfStartString = ">";
 
 		// Each channel is written as two hex digits from 00 to ff; e.g. red 0.5 gives "80".
 		string rString = Mathf.RoundToInt(c.r * 255).ToString("x2");
@@ -377,7 +377,7 @@ public class CameraControls : MonoBehaviour
 
 		string combinedValues = rString + gString + bString + aString;
 	
-		return tColorString + combinedValues + tPercentForm;
+		return tColorString + combinedValues + tEndOfStartString;
 	}
 
 	string FFMaybe(string s)

@@ -33,18 +33,18 @@ public class NetworkCreator : MonoBehaviour
     {
         Vector3 eule = transform.eulerAngles;
         // True while the current yaw, read in radians, is below the target.
-        bool flag = (eule.y * Mathf.Deg2Rad < branchAngle);
-        if (flag)
+        bool belowBranchAngle = (eule.y * Mathf.Deg2Rad < branchAngle);
+        if (belowBranchAngle)
         {
             // The rate is in radians per second: π over 2 seconds is about 1.57. It is converted
             // to degrees on the next line.
-            float degreesToRotate = (maxAngleBetweenSplits / maxRotationTime) * Time.deltaTime;
-            Vector3 rollVector = new Vector3(0f, degreesToRotate * Mathf.Rad2Deg, 0f);
+            float radiansToRotate = (maxAngleBetweenSplits / maxRotationTime) * Time.deltaTime;
+            Vector3 rollVector = new Vector3(0f, radiansToRotate * Mathf.Rad2Deg, 0f);
             transform.Rotate(rollVector);
         }
         // Clamps any overshoot back to the exact target yaw.
         if (eule.y * Mathf.Deg2Rad > branchAngle) { transform.eulerAngles = new Vector3(0f, branchAngle * Mathf.Rad2Deg, 0f); }
-        if (!flag && !spawnedBranches)
+        if (!belowBranchAngle && !spawnedBranches)
         {
             Vector3 branchEule = new Vector3(0f, branchAngle * Mathf.Rad2Deg, 0f);
             // Works out to π + branchAngle. For example, π/2 gives 3π/2, the opposite direction.

@@ -347,11 +347,11 @@ public class Node : MonoBehaviour
                     // With 2 branches the centres are π/4 and π/2.
                     float centerAngle = (((Mathf.PI / branchAmount) / 2) + (i * (Mathf.PI / branchAmount) / 2));
                     float currentAngle = 0f;
-                    bool flag = false;
-                    int x = 0;
+                    bool nonDuplicate = false;
+                    int tries = 0;
                     // The array starts at zeros, so an angle of exactly 0 counts as a duplicate.
                     // After 100 tries the loop gives up and the angle stays 0.
-                    while (flag == false)
+                    while (nonDuplicate == false)
                     {
                         float newAngle = minAngleBetweenSplits + BinRandom(minAngleBetweenSplits, maxAngleBetweenSplits, 4); 
                         
@@ -359,15 +359,15 @@ public class Node : MonoBehaviour
                         if (randomNeg < 0.5f) { newAngle = newAngle * -1f; }
                         
                         newAngle = newAngle + centerAngle;
-                        flag = FloatIsNonDuplicate(newAngle, currentAngles);
-                        if (flag)
+                        nonDuplicate = FloatIsNonDuplicate(newAngle, currentAngles);
+                        if (nonDuplicate)
                         {
                             currentAngle = newAngle;
                             currentAngles[i] = currentAngle;
                         }
-                        x++;
+                        tries++;
 
-                        if (x > 100)
+                        if (tries > 100)
                         {
                             print("UNABLE TO GENERATE NON DUPLICATE ANGLE FOR NEW BRANCH IN NODE.CS");
                             break;
@@ -412,16 +412,16 @@ public class Node : MonoBehaviour
     /// </summary>
     public bool FloatIsNonDuplicate(float givenFloat, float [] givenFloatArray)
     {
-        bool flag = true;
+        bool nonDuplicate = true;
         for (int i = 0; i < givenFloatArray.Length; i++)
         {
             if (givenFloat == givenFloatArray[i])
             {
-                flag = false;
+                nonDuplicate = false;
                 break;
             }
         }
-        return flag;
+        return nonDuplicate;
     }
 
     /// <summary>

@@ -569,8 +569,8 @@ public class PlayerBranch : MonoBehaviour
 			Vector3 camPos = Camera.main.transform.position;
 			Vector3 nPos = new Vector3(camPos.x, 1f, camPos.z);
 			textObject.transform.LookAt(nPos);
-			Vector3 pos90 = textObject.transform.eulerAngles;
-			Vector3 rot180 = new Vector3(pos90.x, pos90.y + 180f, pos90.z);
+			Vector3 textAngles = textObject.transform.eulerAngles;
+			Vector3 rot180 = new Vector3(textAngles.x, textAngles.y + 180f, textAngles.z);
 			textObject.transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.Euler(rot180), 360f);
 		}
 		else

@@ -325,7 +325,7 @@ public class PlayerNode : MonoBehaviour
 		Vector3 textPosition = new Vector3(transform.position.x, transform.position.y + offsetOfText + textOffset, transform.position.z);
 		
 		
-		float t_branchSize = Mathf.Round(size);
+		float t_nodeSize = Mathf.Round(size);
 		
 		float t_amtToBeBuilt = Mathf.Round(amountToBeBuilt);
 		float t_accumulationRate = Mathf.Round(accumulationRate * 10f);
@@ -349,7 +349,7 @@ public class PlayerNode : MonoBehaviour
 		string theText = (colorCode + 
 		                  		labelIn 		+ plusMaybe + t_accumulationRate.ToString() + "\n" +
 		                  labelOut 		+ t_amtToBeBuilt.ToString() + "\n" +
-		                  labelCash 	+ t_branchSize.ToString() +
+		                  labelCash 	+ t_nodeSize.ToString() +
 		                  endColorCode);
 		
 		if (textObject == null)
@@ -378,8 +378,8 @@ public class PlayerNode : MonoBehaviour
 			Vector3 camPos = Camera.main.transform.position;
 			Vector3 nPos = new Vector3(camPos.x, 1f, camPos.z);
 			textObject.transform.LookAt(nPos);
-			Vector3 pos90 = textObject.transform.eulerAngles;
-			Vector3 rot180 = new Vector3(pos90.x, pos90.y + 180f, pos90.z);
+			Vector3 textAngles = textObject.transform.eulerAngles;
+			Vector3 rot180 = new Vector3(textAngles.x, textAngles.y + 180f, textAngles.z);
 			textObject.transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.Euler(rot180), 360f);
 			
 		}

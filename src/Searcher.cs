@@ -39,8 +39,8 @@ public class Searcher : MonoBehaviour
 
 	void OnCollisionEnter(Collision c)
 	{
-		string str = c.gameObject.tag;
-		Debug.Log ("Hit Object: " + str);
+		string hitTag = c.gameObject.tag;
+		Debug.Log ("Hit Object: " + hitTag);
 		// A burst is emitted for every collision, and a second one in a type colour for Branch or
 		// Node hits.
 		gameObject.particleSystem.Emit(Vector3.zero, new Vector3(0, 50, 0), 500, 50, oceColor);
