@@ -574,14 +574,12 @@ public class CameraControls : MonoBehaviour
 
 	bool ObjectIsSelectable(GameObject givenGO)
 	{
-		bool tIsSelectable = false;
 		string[] selectableTags = {"Player Node"};
 
 		foreach(string tTag in selectableTags)
 		{
 			if(givenGO.tag == tTag)
 			{
-				tIsSelectable = true;
 				return true;
 			}
 		}
@@ -678,8 +676,6 @@ public class CameraControls : MonoBehaviour
 			}
 		}
 
-		float timeHotkey1 = Input.GetAxis("Time Hotkey 1");
-		
 		// Minimum
 		if(Input.GetAxis("Time Hotkey 1") > 0f
 		&& Time.time > nextTimeShiftTime)
@@ -834,7 +830,7 @@ public class CameraControls : MonoBehaviour
 
 			if(tPlacementIsLegal && Input.GetAxis("Left Mouse") > 0)
 			{
-				GameObject tPlayerNode = Object.Instantiate(givenPlayerNodePrefab, psMouseRaycastHit.point, Quaternion.identity) as GameObject;
+				Object.Instantiate(givenPlayerNodePrefab, psMouseRaycastHit.point, Quaternion.identity);
 
 				isFinished = true;
 			}

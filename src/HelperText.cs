@@ -97,8 +97,6 @@ public class HelperText : MonoBehaviour
 					endTime += Time.deltaTime;
 				}
 				
-				float timeLeft = endTime - Time.time;
-				
 				lastFramesLifespan = lifespan;
 				
 				currentText = text;

@@ -43,9 +43,8 @@ public class MenuGUI : MonoBehaviour
 		
 		// Title Sizes
 		GUIContent titleContent = new GUIContent(title);
-		// CalcSize gives a Vector2, so z is 0. The text is measured after the font size is set so
-		// the centring matches what is drawn.
-		Vector3 titleContentSize = guiSkin.label.CalcSize(titleContent);
+		// The text is measured after the font size is set so the centring matches what is drawn.
+		Vector2 titleContentSize = guiSkin.label.CalcSize(titleContent);
 		// The rect spans the full screen width so the centred text is not clipped.
 		titleX = (Screen.width - titleContentSize.x) / 2;
 		titleY = (titleSize / 2) * 1.25f;
@@ -60,7 +59,7 @@ public class MenuGUI : MonoBehaviour
 		// Example on a 720-high screen with a 128 title font: titleY is 80. If the title measures
 		// 150 high, buttons start at 155 and the whole space is 565. That gives 423.75 for
 		// buttons, 141.25 for spacing, and a button height of 141.25.
-		buttonSize = buttonsTotalSpace / (float) buttonCount;
+		buttonSize = buttonsTotalSpace / buttonCount;
 		guiSkin.button.fontSize = Mathf.RoundToInt(buttonSize * 0.5f);			//Sets ButtonFont
 		
 		float buttonX = Screen.width * 0.05f;
@@ -79,15 +78,15 @@ public class MenuGUI : MonoBehaviour
 		
 		// Each button is only as wide as its own label, measured with the button font set above.
 		GUIContent firstButtonContent = new GUIContent(button1String);
-		Vector3 firstButtonContentSize = guiSkin.button.CalcSize(firstButtonContent);
+		Vector2 firstButtonContentSize = guiSkin.button.CalcSize(firstButtonContent);
 		firstButtonWidth = firstButtonContentSize.x;
 		
 		GUIContent secondButtonContent = new GUIContent(button2String);
-		Vector3 secondButtonContentSize = guiSkin.button.CalcSize(secondButtonContent);
+		Vector2 secondButtonContentSize = guiSkin.button.CalcSize(secondButtonContent);
 		secondButtonWidth = secondButtonContentSize.x;
 		
 		GUIContent thirdButtonContent = new GUIContent(button3String);
-		Vector3 thirdButtonContentSize = guiSkin.button.CalcSize(thirdButtonContent);
+		Vector2 thirdButtonContentSize = guiSkin.button.CalcSize(thirdButtonContent);
 		thirdButtonWidth = thirdButtonContentSize.x;
 	}
 	
@@ -224,11 +223,11 @@ public class MenuGUI : MonoBehaviour
 			
 			//Title
 			GUIContent creditsContent = new GUIContent(credits);
-			Vector3 creditsContentSize = guiSkin.label.CalcSize(creditsContent);
+			Vector2 creditsContentSize = guiSkin.label.CalcSize(creditsContent);
 			// Same formula as the menu title size, so the heading rect height matches it.
 			float titleSize = Screen.width * 0.1f;
 			creditsX = (Screen.width / 2.0f) - (creditsContentSize.x / 2.0f);
-			creditsY = (float) creditsContentSize.y / 2;
+			creditsY = creditsContentSize.y / 2;
 			creditsWidth = Screen.width;
 			creditsHeight = titleSize * 1.1f;
 			creditsRect = new Rect(creditsX, creditsY, creditsWidth, creditsHeight);
@@ -237,7 +236,7 @@ public class MenuGUI : MonoBehaviour
 			guiSkin.label.fontSize = Mathf.RoundToInt(altOriginalFontSize * 0.35f);
 			
 			GUIContent gameContent = new GUIContent(gameString);
-			Vector3 gameContentSize = guiSkin.label.CalcSize(gameContent);
+			Vector2 gameContentSize = guiSkin.label.CalcSize(gameContent);
 			// 5% padding on each label rect so the text is not clipped.
 			gameSizeV2 = new Vector2(gameContentSize.x * 1.05f, gameContentSize.y * 1.05f);		
 
@@ -250,7 +249,7 @@ public class MenuGUI : MonoBehaviour
 
 			//Name
 			GUIContent nameContent = new GUIContent(nameString);
-			Vector3 nameContentSize = guiSkin.label.CalcSize(nameContent);
+			Vector2 nameContentSize = guiSkin.label.CalcSize(nameContent);
 			nameSizeV2 = new Vector2(nameContentSize.x * 1.05f, nameContentSize.y * 1.05f);		
 
 			// Each row is placed at the previous row's y plus half of each row's height.
@@ -259,7 +258,7 @@ public class MenuGUI : MonoBehaviour
 
 			//Font
 			GUIContent fontContent = new GUIContent(fontString);
-			Vector3 fontContentSize = guiSkin.label.CalcSize(fontContent);
+			Vector2 fontContentSize = guiSkin.label.CalcSize(fontContent);
 			fontSizeV2 = new Vector2(fontContentSize.x * 1.05f, fontContentSize.y * 1.05f);		
 			
 			// Section labels add their full own height instead of half, which leaves a larger gap
@@ -269,7 +268,7 @@ public class MenuGUI : MonoBehaviour
 			
 			//Ray
 			GUIContent rayContent = new GUIContent(rayString);
-			Vector3 rayContentSize = guiSkin.label.CalcSize(rayContent);
+			Vector2 rayContentSize = guiSkin.label.CalcSize(rayContent);
 			raySizeV2 = new Vector2(rayContentSize.x * 1.05f, rayContentSize.y * 1.05f);		
 			
 			rayPosV2 = new Vector2((Screen.width / 2.0f) - (rayContentSize.x / 2.0f), fontPosV2.y + (fontSizeV2.y / 2) + (raySizeV2.y / 2));
@@ -277,7 +276,7 @@ public class MenuGUI : MonoBehaviour
 			
 			//Shy
 			GUIContent shyContent = new GUIContent(shyString);
-			Vector3 shyContentSize = guiSkin.label.CalcSize(shyContent);
+			Vector2 shyContentSize = guiSkin.label.CalcSize(shyContent);
 			shySizeV2 = new Vector2(shyContentSize.x * 1.05f, shyContentSize.y * 1.05f);		
 			
 			shyPosV2 = new Vector2((Screen.width / 2.0f) - (shyContentSize.x / 2.0f), rayPosV2.y + (raySizeV2.y / 2) + (shySizeV2.y / 2));
@@ -285,7 +284,7 @@ public class MenuGUI : MonoBehaviour
 
 			//Neal
 			GUIContent nealContent = new GUIContent(nealString);
-			Vector3 nealContentSize = guiSkin.label.CalcSize(nealContent);
+			Vector2 nealContentSize = guiSkin.label.CalcSize(nealContent);
 			nealSizeV2 = new Vector2(nealContentSize.x * 1.05f, nealContentSize.y * 1.05f);		
 			
 			nealPosV2 = new Vector2((Screen.width / 2.0f) - (nealContentSize.x / 2.0f), shyPosV2.y + (shySizeV2.y / 2) + (nealSizeV2.y / 2));
@@ -293,7 +292,7 @@ public class MenuGUI : MonoBehaviour
 
 			//Music
 			GUIContent musicContent = new GUIContent(musicString);
-			Vector3 musicContentSize = guiSkin.label.CalcSize(musicContent);
+			Vector2 musicContentSize = guiSkin.label.CalcSize(musicContent);
 			musicSizeV2 = new Vector2(musicContentSize.x * 1.05f, musicContentSize.y * 1.05f);		
 			
 			musicPosV2 = new Vector2((Screen.width / 2.0f) - (musicContentSize.x / 2.0f), nealPosV2.y + (nealSizeV2.y / 2) + (musicSizeV2.y));
@@ -302,7 +301,7 @@ public class MenuGUI : MonoBehaviour
 			
 			//Alex
 			GUIContent alexContent = new GUIContent(alexString);
-			Vector3 alexContentSize = guiSkin.label.CalcSize(alexContent);
+			Vector2 alexContentSize = guiSkin.label.CalcSize(alexContent);
 			alexSizeV2 = new Vector2(alexContentSize.x * 1.05f, alexContentSize.y * 1.05f);		
 			
 			alexPosV2 = new Vector2((Screen.width / 2.0f) - (alexContentSize.x / 2.0f), musicPosV2.y + (musicSizeV2.y / 2) + (alexSizeV2.y / 2));
@@ -313,7 +312,7 @@ public class MenuGUI : MonoBehaviour
 			//Button 
 			GUIContent buttonContent = new GUIContent(buttonString);
 			// Measured with the button style, whose font size was set in the menu's Start.
-			Vector3 buttonContentSize = guiSkin.button.CalcSize(buttonContent);
+			Vector2 buttonContentSize = guiSkin.button.CalcSize(buttonContent);
 			buttonSizeV2 = new Vector2(buttonContentSize.x * 1.05f, buttonContentSize.y * 1.05f);
 
 			// Centred using the padded width, whereas the labels centre on their unpadded width.

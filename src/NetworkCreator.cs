@@ -51,7 +51,6 @@ public class NetworkCreator : MonoBehaviour
             float branchMirror = (2f * Mathf.PI) - (Mathf.PI - branchAngle);
             Vector3 mirrorBranchEule = new Vector3(0f, branchMirror * Mathf.Rad2Deg, 0f);
             
-            float currentValue = startNodeValue;
             // BinRandom's offset is measured from zero, so minNodeSpace is added here.
             float currentLength = minNodeSpace + BinRandom(minNodeSpace, maxNodeSpace, 3);
 
@@ -64,8 +63,8 @@ public class NetworkCreator : MonoBehaviour
             mirrorSpawnBranch.transform.parent = transform;
             
             // Each branch gets half the start value, so 50 each with the defaults.
-            spawnBranch.GetComponent<Branch>().InitBranch(currentLength, currentValue/2f, gameObject);
-            mirrorSpawnBranch.GetComponent<Branch>().InitBranch(currentLength, currentValue/2f, gameObject);
+            spawnBranch.GetComponent<Branch>().InitBranch(currentLength, startNodeValue/2f, gameObject);
+            mirrorSpawnBranch.GetComponent<Branch>().InitBranch(currentLength, startNodeValue/2f, gameObject);
             
             // Guards against spawning again on later frames.
             spawnedBranches = true;

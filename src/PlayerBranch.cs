@@ -354,7 +354,6 @@ public class PlayerBranch : MonoBehaviour
 
 		UpdateBoxCollider();
 
-		GameObject go = rHit.collider.gameObject;
 		if (scheduledUpdates == null)
 		{
 			scheduledUpdates = new ArrayList();
@@ -382,8 +381,7 @@ public class PlayerBranch : MonoBehaviour
 				ScheduledUpdate su = (ScheduledUpdate)scheduledUpdates[i];
 				if (Time.time > su.updateTime)
 				{
-					float valueToPassToNode = su.updateAmount;
-					su.target.SendMessage("UpdateValues", valueToPassToNode);
+					su.target.SendMessage("UpdateValues", su.updateAmount);
 					scheduledUpdates.RemoveAt(i);
 					i--;
 				}
@@ -508,8 +506,7 @@ public class PlayerBranch : MonoBehaviour
 		Vector3 textPosition = new Vector3(transform.position.x, transform.position.y + offsetOfText + textOffset, transform.position.z);
 		
 		float t_amtToBuild = Mathf.Round(amountToBuild);
-		float t_branchSize = size;
-		t_branchSize = Mathf.Round(size * 10f)/10f;
+		float t_branchSize = Mathf.Round(size * 10f)/10f;
 
 		float t_branchFlowSize = Mathf.Round(flowSize);
 		
@@ -553,7 +550,7 @@ public class PlayerBranch : MonoBehaviour
 			textObject.transform.parent = transform;
 			tm = textObject.GetComponent<TextMesh>();
 			tm.fontSize = textHeight;
-			tm.characterSize = (float)textHeight;
+			tm.characterSize = textHeight;
 			tm.lineSpacing = textRatio;
 			tm.text = theText;
 			Vector3 lclPos = textObject.transform.localPosition;

@@ -149,8 +149,7 @@ public class PlayerNode : MonoBehaviour
 			else
 			{
 				float addToSC = sc.radius + 1000f;
-				Vector3 pos = transform.position;
-				Vector3 newPos = new Vector3(pos.x, transform.position.y + addToSC, transform.position.z);
+				Vector3 newPos = new Vector3(transform.position.x, transform.position.y + addToSC, transform.position.z);
 				warningGO.transform.position = newPos;
 				ParticleSystem theWarningPs = warningGO.particleSystem;
 				if (!theWarningPs.enableEmission)
@@ -281,8 +280,7 @@ public class PlayerNode : MonoBehaviour
 				ScheduledUpdate su = (ScheduledUpdate)scheduledUpdates[i];
 				if (Time.time > su.updateTime)
 				{
-					float valueToPassToBranch = su.updateAmount;
-					su.target.SendMessage("UpdateValues", valueToPassToBranch);
+					su.target.SendMessage("UpdateValues", su.updateAmount);
 					scheduledUpdates.RemoveAt(i);
 					i--;
 					adjustCBs = true;

@@ -106,8 +106,6 @@ public class SimpleTerrain : MonoBehaviour {
 	{	
 		//what percent we are to being done spawning
 		float percentToFinish = (Time.time - startTime) / secondsToSpawn;
-		// Only kept for inspection while debugging.
-		float testVa = Time.time - startTime;
 		
 		if(percentToFinish < 1) //not done yet...
 		{

@@ -166,11 +166,10 @@ public class Terrain : MonoBehaviour
 	//return false/true if its given points are off the map or not
 	bool PlacementIsLegal(Vector3 worldPos)
 	{
-		Vector3 givenPos = worldPos;
 		// The test is per axis, not by radius: both |x| and |z| have to lie strictly between the
 		// two bounds, so the legal area is a square band with the axis strips left out.
-		if (Mathf.Abs(givenPos.x) > minDistFromCenter && Mathf.Abs(givenPos.x) < maxDistFromCenter &&
-		    Mathf.Abs(givenPos.z) > minDistFromCenter && Mathf.Abs(givenPos.z) < maxDistFromCenter)
+		if (Mathf.Abs(worldPos.x) > minDistFromCenter && Mathf.Abs(worldPos.x) < maxDistFromCenter &&
+		    Mathf.Abs(worldPos.z) > minDistFromCenter && Mathf.Abs(worldPos.z) < maxDistFromCenter)
 		{
 			return true;
 		}else

@@ -68,8 +68,6 @@ public class Timer : MonoBehaviour {
 			// Font size follows the label height, at 75 percent of the box.
 			guiSkin.label.fontSize = Mathf.RoundToInt(height * 0.75f);
 			
-			float seconds = Mathf.Round(Time.time);
-
 			guiSkin.label.alignment = TextAnchor.MiddleCenter;
 		
 			// Rounds to one decimal, so a timeScale of 1.25 is shown as 1.3x.
