@@ -86,7 +86,7 @@ public class CameraControls : MonoBehaviour
 		theStateManager.ManageStates(mouseRaycastHit, playerNodePrefab, selectedObject);
 
 		// State 0 is the intro; no raycast, input, hover or selection runs until it ends.
-		if(theStateManager.activeState != 0)
+		if(theStateManager.activeState != ManualState.paused)
 		{
 			CastMouseRay();
 
